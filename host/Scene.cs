@@ -369,9 +369,9 @@ public static class Scene
 		CInGamePausePopUp popUp = panel.AddComponent<CInGamePausePopUp>();
 		popUp.sample = Clip("click");
 		popUp.MenuButtons = new GameObject[] {
-			Button(panel, "buttonRestart", -1.6f, -0.8f, -5f),
-			Button(panel, "buttonMain", 0f, -0.8f, -5f),
-			Button(panel, "buttonResume", 1.6f, -0.8f, -5f) };
+			Button(panel, "buttonRestart", -1.6f, -1.6f, -5f),
+			Button(panel, "buttonMain", 0f, -1.6f, -5f),
+			Button(panel, "buttonResume", 1.6f, -1.6f, -5f) };
 		popUp.MenuButtonsCollider = Colliders(popUp.MenuButtons);
 		return panel;
 	}
@@ -382,9 +382,9 @@ public static class Scene
 		CInGameWinPopUp popUp = panel.AddComponent<CInGameWinPopUp>();
 		popUp.sample = Clip("click");
 		popUp.MenuButtons = new GameObject[] {
-			Button(panel, "buttonRestart", -1.6f, -1.2f, -5f),
-			Button(panel, "buttonMain", 0f, -1.2f, -5f),
-			Button(panel, "buttonNext", 1.6f, -1.2f, -5f) };
+			Button(panel, "buttonRestart", -1.6f, -2.4f, -5f),
+			Button(panel, "buttonMain", 0f, -2.4f, -5f),
+			Button(panel, "buttonNext", 1.6f, -2.4f, -5f) };
 		popUp.MenuButtonsCollider = Colliders(popUp.MenuButtons);
 		popUp.ScoreCounter = Digits(panel, "Score", 6, -0.625f, 0.3f, 0.25f, -0.1f);
 		popUp.DiamondsCounter = Digits(panel, "Gems", 3, -0.25f, -0.3f, 0.25f, -0.1f);
@@ -400,8 +400,8 @@ public static class Scene
 		InGameFailedPopUp popUp = panel.AddComponent<InGameFailedPopUp>();
 		popUp.sample = Clip("click");
 		popUp.MenuButtons = new GameObject[] {
-			Button(panel, "buttonRestart", -1f, -0.8f, -5f),
-			Button(panel, "buttonMain", 1f, -0.8f, -5f) };
+			Button(panel, "buttonRestart", -1f, -1.6f, -5f),
+			Button(panel, "buttonMain", 1f, -1.6f, -5f) };
 		popUp.MenuButtonsCollider = Colliders(popUp.MenuButtons);
 		return panel;
 	}
@@ -411,7 +411,7 @@ public static class Scene
 		GameObject panel = PopUpPanel("NextTemplePopUp", "newTemplePanel", 5f, 5f);
 		CNextTemplePopUp popUp = panel.AddComponent<CNextTemplePopUp>();
 		popUp.sample = Clip("click");
-		popUp.ButtonCollider = Button(panel, "buttonMap", 0f, -1.2f, -5f).GetComponent<Collider2D>();
+		popUp.ButtonCollider = Button(panel, "buttonMap", 0f, -2.4f, -5f).GetComponent<Collider2D>();
 		popUp.Totem = Spr(Obj("Totem", panel, 0f, 0.8f, -0.1f), "temple0", 1.6f, 1.4f);
 		popUp.TotemsSprite = temples;
 		return panel;

@@ -133,8 +133,6 @@ public class CMenu : MonoBehaviour {
 		Vector3 p = cam.ScreenToWorldPoint(touchPosition);
 		Vector2 mousePos = new Vector2(p.x, p.y);
 		Collider2D hit = Physics2D.OverlapPoint(mousePos);
-		if(hit == null)
-			return;
 
 		for(int i = 0; i < MenuColliders.Length; i++)
 		{

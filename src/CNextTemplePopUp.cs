@@ -18,7 +18,6 @@ public class CNextTemplePopUp : MonoBehaviour
     private float fAngle;   // animation angle
     private float fSpeed = 120.0f; // degrees per second
     private float fPosX = 10.0f;    // off-screen x of the pop-up
-    private bool isPressed;     // the button was tapped; the map opens after the slide-out
 
     float DegToRad(float deg)
     {
@@ -67,11 +66,10 @@ public class CNextTemplePopUp : MonoBehaviour
         Vector3 wp = cam.ScreenToWorldPoint(touchPosition);
         Vector2 touchPos = new Vector2(wp.x, wp.y);
 
-        if (ButtonCollider != null && ButtonCollider == Physics2D.OverlapPoint(touchPos))
+        if (ButtonCollider == Physics2D.OverlapPoint(touchPos))
         {
             iDirect = 1;
             isAnim = true;
-            isPressed = true;
             SfxPlay();
         }
     }
@@ -89,21 +87,16 @@ public class CNextTemplePopUp : MonoBehaviour
         fAngle = 0;
         iDirect = 0;
         isAnim = true;
-        isPressed = false;
 
         // totemID indexes TotemsSprite directly, as in the win pop-up.
         Totem.GetComponent<SpriteRenderer>().sprite = TotemsSprite[totemID];
     }
 
-    private void Hide()
+    private void Hide()     // only a tap on the button slides the pop-up out
     {
-        if (isPressed)
-        {
-            isPressed = false;
-            GameObject pIn = GameObject.FindGameObjectWithTag("InGame");
-            if (pIn)
-                pIn.GetComponent<CInGame>().ShowMap();
-        }
+        GameObject pIn = GameObject.FindGameObjectWithTag("InGame");
+        if (pIn)
+            pIn.GetComponent<CInGame>().ShowMap();
         Destroy(gameObject);
     }
 

@@ -80,11 +80,9 @@ public class InGameFailedPopUp : MonoBehaviour
         Vector3 wp = cam.ScreenToWorldPoint(touchPosition);
         Vector2 touchPos = new Vector2(wp.x, wp.y);
         Collider2D hit = Physics2D.OverlapPoint(touchPos);
-        if (hit == null)
-            return;
 
         // Only restart (0) and main (1) exist on this pop-up.
-        for (int i = 0; i < MenuButtonsCollider.Length && i < 2; i++)
+        for (int i = 0; i < MenuButtonsCollider.Length; i++)
         {
             if (MenuButtonsCollider[i] == hit)
             {

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
@@ -15,14 +15,12 @@ namespace UnityEngine
 	{
 		static bool pressedThisFrame;
 		static bool releasedThisFrame;
-		static bool held;
 		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; private set; }
 
 		public static bool GetMouseButtonDown(int button) => button == 0 && pressedThisFrame;
 		public static bool GetMouseButtonUp(int button) => button == 0 && releasedThisFrame;
-		public static bool GetMouseButton(int button) => button == 0 && held;
 		public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
 
 		public static void SetMousePosition(Vector3 screen)
@@ -33,13 +31,11 @@ namespace UnityEngine
 		public static void PressMouse()
 		{
 			pressedThisFrame = true;
-			held = true;
 		}
 
 		public static void ReleaseMouse()
 		{
 			releasedThisFrame = true;
-			held = false;
 		}
 
 		public static void SetKey(KeyCode key, bool isHeld)
@@ -63,9 +59,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			EndFrame();
-			held = false;
 			keysHeld.Clear();
-			mousePosition = Vector3.zero;
+			mousePosition = new Vector3(0f, 0f, 0f);
 		}
 	}
 

@@ -77,12 +77,5 @@ namespace UnityEngine
 			float y = Screen.height / 2f + (world.y - eye.y) / UnitsPerPixel;
 			return new Vector3(x, y, world.z - eye.z);
 		}
-
-		internal override void CopyStateFrom(Component source)
-		{
-			Camera other = (Camera)source;
-			orthographic = other.orthographic;
-			orthographicSize = other.orthographicSize;
-		}
 	}
 }

@@ -81,17 +81,17 @@ public class LevelTests : GameTest
 		Assert.Equal(2, File("mbld.dat")[0]);
 		Assert.Equal(0, Game.GetScore(1));
 
-		Run("click -1.6 -0.35", "wait 3");
+		Run("click -1.6 -1.55", "wait 3");
 		Assert.Null(Find("WinPopUp"));
 		Assert.Equal(19, FindAll("Ball").Count);
 		Shoot(0f, 2f, 2f);
-		Run("click 0 -0.35", "wait 1");
+		Run("click 0 -1.55", "wait 1");
 		Assert.NotNull(Find("MainMenu"));
 		Assert.Null(Find("Board"));
 
 		PlayLevel(1);
 		Shoot(0f, 2f, 2f);
-		Run("click 1.6 -0.35", "wait 3");
+		Run("click 1.6 -1.55", "wait 3");
 		Assert.Equal(new[] { "digit0", "digit0", "digit2" }, Sprites("Level0", "Level1", "Level2"));
 		Assert.Equal(8, Cell(14).color);
 		Assert.Contains("CAds: an ad was asked for", output.ToString());
@@ -102,7 +102,7 @@ public class LevelTests : GameTest
 	{
 		PlayLevel(120);
 		Shoot(0f, 2f, 2f);
-		Run("click 1.6 -0.35", "wait 3");
+		Run("click 1.6 -1.55", "wait 3");
 		Assert.Equal(new[] { "digit0", "digit0", "digit1" }, Sprites("Level0", "Level1", "Level2"));
 	}
 
@@ -114,7 +114,7 @@ public class LevelTests : GameTest
 		Assert.Null(Find("WinPopUp"));
 		Assert.Equal("temple1", SpriteOf(Child(Find("NextTemplePopUp"), "Totem")));
 		Assert.Equal(21, Game.GetUnlockedLevelsID());
-		Run("click 0 -0.35", "wait 1");
+		Run("click 0 -1.55", "wait 1");
 		Assert.Null(Find("NextTemplePopUp"));
 		Assert.NotNull(Find("Map"));
 		Assert.False(Child(Find("Temple1"), "Lock").activeSelf);
@@ -129,10 +129,10 @@ public class LevelTests : GameTest
 		Assert.Single(FindAll("FailedPopUp"));
 		Run("wait 3");
 		Assert.Empty(FindAll("Ball"));
-		Run("click -1 -0.8", "wait 1");
+		Run("click -1 -1.6", "wait 1");
 		Assert.Null(Find("FailedPopUp"));
 		Assert.Equal(19, FindAll("Ball").Count);
-		Run("wait 35", "click 1 -0.8", "wait 1");
+		Run("wait 35", "click 1 -1.6", "wait 1");
 		Assert.NotNull(Find("MainMenu"));
 	}
 
