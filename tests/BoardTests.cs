@@ -8,16 +8,6 @@ using Xunit;
 /// </summary>
 public class BoardTests : GameTest
 {
-	static string[] Sprites(params string[] names)
-	{
-		return names.Select(n => SpriteOf(Find(n))).ToArray();
-	}
-
-	static int[] Colors(params int[] ids)
-	{
-		return ids.Select(id => Cell(id).color).ToArray();
-	}
-
 	[Fact]
 	public void J7_LevelLoadsItsBoardAndHud()
 	{

@@ -76,6 +76,18 @@ public abstract class GameTest : IDisposable
 		return go.GetComponent<SpriteRenderer>().sprite.name;
 	}
 
+	/// <summary>The sprites of the active objects of those names.</summary>
+	protected static string[] Sprites(params string[] names)
+	{
+		return names.Select(n => SpriteOf(Find(n))).ToArray();
+	}
+
+	/// <summary>The colour codes of those cells.</summary>
+	protected static int[] Colors(params int[] ids)
+	{
+		return ids.Select(id => Cell(id).color).ToArray();
+	}
+
 	protected static CGame Game
 	{
 		get { return GameObject.FindGameObjectWithTag("Game").GetComponent<CGame>(); }

@@ -5,11 +5,6 @@ using Xunit;
 /// <summary>Swapping, bonus balls, and the ends of a level: win, new temple, loss.</summary>
 public class LevelTests : GameTest
 {
-	static string[] Sprites(params string[] names)
-	{
-		return names.Select(n => SpriteOf(Find(n))).ToArray();
-	}
-
 	static int Cleared(int from, int to)
 	{
 		return Enumerable.Range(from, to - from).Count(id => Cell(id).color == 0);
@@ -52,8 +47,8 @@ public class LevelTests : GameTest
 		Run("click 2.2 -3.45");
 		Assert.NotNull(Find("BombAnim"));
 		Shoot(0f, 2f);
-		Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0, 0 }, new[] { 2, 3, 4, 5, 12, 13, 14, 15 }.Select(id => Cell(id).color));
-		Assert.Equal(new[] { 1, 1, 1, 1, 1, 29 }, new[] { 0, 1, 6, 11, 16, 19 }.Select(id => Cell(id).color));
+		Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0, 0 }, Colors(2, 3, 4, 5, 12, 13, 14, 15));
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 29 }, Colors(0, 1, 6, 11, 16, 19));
 	}
 
 	[Fact]
