@@ -272,6 +272,9 @@ public class CHud : MonoBehaviour
     {
         iDiamonds = diamonds;
 
+        GameObject pGame = GameObject.FindGameObjectWithTag("Game");
+        pGame.GetComponent<CGame>().SetDiamonds(iDiamonds);
+
         SetDiamondsCounter(iDiamonds);
     }
 

@@ -32,6 +32,8 @@ public class LevelTests : GameTest
 		Assert.Equal("colourBall", SpriteOf(Find("CurrentBall")));
 		Assert.Equal(new[] { "digit0", "digit0", "digit1" }, Sprites("Gems0", "Gems1", "Gems2"));
 		Assert.Null(Find("BonusColour"));
+		Assert.Equal(1, Game.GetDiamonds());
+		Assert.Equal(new byte[] { 1, 0 }, File("mbld.dat")[1..3]);
 		Shoot(0f, 2f, 0.5f);
 		Assert.NotNull(Find("Blast"));
 		Assert.Equal(20, Cleared(0, 20));
