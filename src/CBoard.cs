@@ -437,16 +437,6 @@ public class CBoard : MonoBehaviour
         else
             fExtraSpeed = 0.0f;
 
-        if (spiralSpeedTime > 0.0f)
-        {
-            spiralSpeedTime -= Time.deltaTime;
-        }
-        else
-        {
-            spiralSpeedTime = 0.0f;
-            spiralSpeed = 1.0f;
-        }
-
         // Progress is where the UpBar sits between its start height and y = 5, clamped to 0..1.
         // For example, start 11 with the bar at 8 gives 0.5.
         GameObject objUpBar = GameObject.FindGameObjectWithTag("UpBar");
@@ -789,7 +779,7 @@ public class CBoard : MonoBehaviour
                 {
                     if (col <= BUBBLE_COLORS)
                     {
-                        col -= BUBBLE_COLORS;
+                        col -= WALL_COLORS;
                     }
                     else
                         col = 0;
@@ -972,8 +962,8 @@ public class CBoard : MonoBehaviour
                 }
                 else if (h == (iBallsRows - 1))
                 {
-                    ball1.down = 0;
-                    ball1.downRight = 0;
+                    ball1.down = NO_CONNECTION;
+                    ball1.downRight = NO_CONNECTION;
 
                     ball = w + (h - 1) * iBallsCount;
 
@@ -1181,9 +1171,9 @@ public class CBoard : MonoBehaviour
                     CGame objGame = obj.GetComponent<CGame>();
                     if (objGame != null)
                     {
-                        // The stored score is replaced only when it is greater than this run's
+                        // The stored score is replaced only when it is lower than this run's
                         // score.
-                        if (objGame.GetScore(iLevel - 1) > scorePointsLevel)
+                        if (objGame.GetScore(iLevel - 1) < scorePointsLevel)
                         {
                             objGame.SetScore(iLevel - 1, scorePointsLevel);
                         }
@@ -1522,6 +1512,9 @@ public class CBoard : MonoBehaviour
                         iHitCounter = 1;
 
                         bonusBallID = id;
+                        shotBallRecolor = EMPTY_BALL;
+                        resetShotBall = false;
+                        isRemoveShotBall = false;
                         CheckChildrenHit(ball, shotBallColor);
                     }
                     else

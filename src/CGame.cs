@@ -112,14 +112,10 @@ public class CGame : MonoBehaviour
 		int score = 0;
 		for(int i=0;i<MAX_LEVELS;i++)
 		{
-			// Reads bytes 3 to MAX_LEVELS+2, which overlap the header mode byte and the per-level
-			// records. Only values from 1 to 3 count toward the total.
-			if(pLevelData[3+i] > 0)
+			// Adds up each level's stored score. Levels with none (-1) or 0 add nothing.
+			if(GetScore(i) > 0)
 			{
-				if(pLevelData[3+i] <= 3)
-				{
-					score += (int)pLevelData[3+i];
-				}
+				score += GetScore(i);
 			}
 		}
 		iHScore = score;

@@ -146,10 +146,9 @@ public class CLevelIcons : MonoBehaviour {
 		float y = fIconY - mousePos.y + fIconH * 0.5f;
 
 
-		// Casting truncates toward zero, so clicks just past the left or top edge (-1 < x < 0)
-		// still land in column or row 0.
-		int col = (int)(x / fIconW);
-		int row = (int)(y / fIconH);
+		// Flooring keeps clicks just past the left or top edge out of column or row 0.
+		int col = Mathf.FloorToInt(x / fIconW);
+		int row = Mathf.FloorToInt(y / fIconH);
 
 		if(col >= 0 && col < 4 && row >= 0 && row < 5)
 		{

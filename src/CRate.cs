@@ -16,6 +16,11 @@ public class CRate : MonoBehaviour {
 	
 		if (this.isActive)
 		{
+#if UNITY_ANDROID
+			if ( (Application.platform == RuntimePlatform.Android) && Input.GetKey (KeyCode.Escape)) { 
+				Application.Quit();                   
+			} 
+#endif
 			if (Input.GetMouseButtonUp(0)) 
 			{
 				this.check(Input.mousePosition);
@@ -26,11 +31,6 @@ public class CRate : MonoBehaviour {
 	void check(Vector3 touchPosition)
 	{
 		
-#if UNITY_ANDROID
-		if ( (Application.platform == RuntimePlatform.Android) && Input.GetKey (KeyCode.Escape)) { 
-			Application.Quit();                   
-		} 
-#endif
 		GameObject game = GameObject.FindGameObjectWithTag("Game");
 		
 		

@@ -79,6 +79,7 @@ namespace UnityEngine
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
 	}
 
 	public static class Random

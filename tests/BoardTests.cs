@@ -134,11 +134,22 @@ public class BoardTests : GameTest
 	[Fact]
 	public void BubbleRecoloursTheShotWhichFliesOn()
 	{
+		// Level 3 holds colour 2 only as bubbles; with this seed new balls draw it.
+		UnityEngine.Random.InitState(4);
 		PlayLevel(3);
 		Assert.Equal(new[] { 16, 16 }, Colors(14, 15));
+		Assert.Contains("ball2", Sprites("CurrentBall", "NextBall", "Next2Ball"));
 		Shoot(0f, 2f);
 		Assert.Equal(new[] { 0, 0 }, Colors(24, 25));
 		Assert.Contains(2, Colors(14, 15));
+
+		// Recoloured by a bubble, the shot flies on to the ceiling and lands there.
+		PlayLevel(3);
+		foreach(int id in new[] { 4, 5, 6, 7, 8, 9, 14, 16, 17, 18, 19 })
+			SetCell(id, 0);
+		Shoot(0f, 2f);
+		Assert.Null(Find("ShotBall"));
+		Assert.Contains(2, Colors(4, 5));
 	}
 
 	[Fact]

@@ -92,6 +92,20 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { "digit0", "digit0", "digit2" }, Sprites("Level0", "Level1", "Level2"));
 		Assert.Equal(8, Cell(14).color);
 		Assert.Contains("CAds: an ad was asked for", output.ToString());
+
+		// Points counted before the winning shot are kept as the best score; a lower run keeps it.
+		PlayLevel(1);
+		for(int i = 0; i < 20; i++)
+			SetCell(i, i == 14 || i == 15 ? 1 : i == 12 ? 29 : 2);
+		Shoot(0f, 2f, 2f);
+		for(int i = 0; i < 20; i++)
+			SetCell(i, i == 12 ? 29 : 1);
+		Shoot(0f, 2f, 2f);
+		int best = Game.GetScore(0);
+		Assert.True(best > 0);
+		Run("click -1.6 -1.55", "wait 3");
+		Shoot(0f, 2f, 2f);
+		Assert.Equal(best, Game.GetScore(0));
 	}
 
 	[Fact]
