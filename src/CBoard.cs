@@ -751,7 +751,7 @@ public class CBoard : MonoBehaviour
 
     /// <summary>
     /// Rebuilds the set of basic colours still on the board, so new balls only use colours the
-    /// player can match. Wall balls count as their basic colour (col minus 7).
+    /// player can match. Wall and bubble balls count as their basic colour (col minus 7 or 14).
     /// </summary>
     private void MakeColorTable()
     {

@@ -113,9 +113,10 @@ public class CGame : MonoBehaviour
 		for(int i=0;i<MAX_LEVELS;i++)
 		{
 			// Adds up each level's stored score. Levels with none (-1) or 0 add nothing.
-			if(GetScore(i) > 0)
+			int levelScore = GetScore(i);
+			if(levelScore > 0)
 			{
-				score += GetScore(i);
+				score += levelScore;
 			}
 		}
 		iHScore = score;
