@@ -52,8 +52,5 @@ public class CArrowAnim : MonoBehaviour {
 		newPosition.y = this.fPosY;
 		
 		this.Arrow.transform.localPosition = newPosition;
-		
-		Vector3 angles = new Vector3(0,0,angle);
-		
 	}
 }

@@ -162,16 +162,12 @@ public class CBoard : MonoBehaviour
 
     private float RadToDeg(float rad)
     {
-        float pi = 3.14159265359f;
-        float angle = 180.0f / pi * rad;
-        return angle;
+        return 180.0f / Mathf.PI * rad;
     }
 
     private float DegToRad(float deg)
     {
-        float pi = 3.14159265359f;
-        float rad = pi / 180.0f * deg;
-        return rad;
+        return Mathf.PI / 180.0f * deg;
     }
 
     // Start is called before the first frame update
@@ -898,7 +894,6 @@ public class CBoard : MonoBehaviour
         xml = Serializer.DeserializeTextAsset<XMLLevelReader>(path);
 
         XMLLayer layer = xml.xmlLayersList[0];
-        XMLData dataList = layer.xmlTilesList[0];
 
         iBoardW = layer.width;
         iBoardH = layer.height;
@@ -2012,8 +2007,6 @@ public class CBoard : MonoBehaviour
     /// </summary>
     public void ShotBallHit(int hitBall, int shotBallColor)
     {
-        int iBallsCount = iBoardW / 2;
-
         CItem hitBall2 = BallsArray[hitBall];
 
         // hitBall is reused from here on as the chosen landing slot.

@@ -62,7 +62,7 @@ public class CDropItem : MonoBehaviour
 	private void SetDiamond(int itemID)
 	{
 		// itemID 36 maps to DiamondsPrefab[0], itemID 37 to DiamondsPrefab[1], and so on.
-		GameObject go = (GameObject)Instantiate(DiamondsPrefab[itemID - DIAMONDS],new Vector3(0,0,0),Quaternion.identity);
+		GameObject go = Instantiate(DiamondsPrefab[itemID - DIAMONDS],new Vector3(0,0,0),Quaternion.identity);
 		go.transform.parent = gameObject.transform;
 		go.gameObject.transform.localPosition = new Vector3(0,0,0);
 		go.GetComponent<CDiamond>().RemoveMask();
@@ -70,7 +70,7 @@ public class CDropItem : MonoBehaviour
 
 	private void SetMoney(int itemID)
 	{
-		GameObject go = (GameObject)Instantiate(MoneyPrefab[itemID - MONEY],new Vector3(0,0,0),Quaternion.identity);
+		GameObject go = Instantiate(MoneyPrefab[itemID - MONEY],new Vector3(0,0,0),Quaternion.identity);
 		go.transform.parent = gameObject.transform;
 		go.gameObject.transform.localPosition = new Vector3(0,-0.08f,0);
 	}
@@ -92,7 +92,7 @@ public class CDropItem : MonoBehaviour
 
 	private void AddPartice()
 	{
-		GameObject go = (GameObject)Instantiate(ParticleEmiterPrefab,new Vector3(0,0,0),Quaternion.identity);
+		GameObject go = Instantiate(ParticleEmiterPrefab,new Vector3(0,0,0),Quaternion.identity);
 
 		go.GetComponent<CParticleEmiter>().Init(gameObject.transform.localPosition,1,
 			EXPLODE_PARTICLE_COUNT,EXPLODE_LIVE_TIME_MAX,EXPLODE_LIVE_TIME_MIN,

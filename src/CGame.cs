@@ -217,8 +217,8 @@ public class CGame : MonoBehaviour
 	void SetCamera()
 	{
 		float camSize = 4.8f;
-		float height = (float)Screen.height;
-		float width = (float)Screen.width;
+		float height = Screen.height;
+		float width = Screen.width;
 
 		// Chooses the orthographic size from the width/height ratio. In the M band the 640-unit
 		// width fills the screen and the camera moves up to match a 1136 height; for example
@@ -273,7 +273,7 @@ public class CGame : MonoBehaviour
 	public void RateAndroid(int state)
 	{
 		GameObject go = GameObject.FindGameObjectWithTag("Board");
-		if((bool)go)
+		if(go)
 			go.GetComponent<CBoard>().SetPause(false);
 		switch(state)
 		{
@@ -319,7 +319,7 @@ public class CGame : MonoBehaviour
 			if(iRateCount <= 0)
 			{
 				GameObject go = GameObject.FindGameObjectWithTag("Board");
-				if((bool)go)
+				if(go)
 					go.GetComponent<CBoard>().SetPause(true);
 				pRate.SetActive(true);
 				pRate.GetComponent<CRate>().Show();

@@ -79,14 +79,12 @@ public class CHud : MonoBehaviour
 
     private float RadToDeg(float rad)   //перевод из рад в градусы
     {
-        float Pi = 3.1415927F;
-        return 180F / Pi * rad;
+        return 180F / Mathf.PI * rad;
     }
 
     private float DegToRad(float deg)   //преворт из градусов в рад
     {
-        float Pi = 3.1415927F;
-        return Pi / 180F * deg;
+        return Mathf.PI / 180F * deg;
     }
 
     // Use this for initialization
@@ -180,7 +178,7 @@ public class CHud : MonoBehaviour
                 x *= -1;
             }
 
-            tmpObj = Instantiate(HitMarkerPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            tmpObj = Instantiate(HitMarkerPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             HitMarkerArray.Add(tmpObj.GetComponent<CHitMarker>());
             // The dot is added first and then read back by index i. This holds only while the list
             // starts empty, so running this twice would misplace the dots.
@@ -229,8 +227,7 @@ public class CHud : MonoBehaviour
     /// </summary>
     public int GetScore()   //Получение очков
     {
-        int score = 0;
-        score = iScore + iLevelScore;
+        int score = iScore + iLevelScore;
         SetScore(score);
 
         return score;
@@ -401,7 +398,6 @@ public class CHud : MonoBehaviour
     private void CheckButton(Vector3 touchPosition) //проверка нажатия на кнопки панели
     {
         Vector3 wp = cam.ScreenToWorldPoint(touchPosition);
-        Vector2 touchPos = new Vector2(wp.x, wp.y);
         float hw = 0;
         float hh = 0;
 

@@ -31,8 +31,7 @@ public class CInGame : MonoBehaviour
 	
     float DegToRad(float deg)
     {
-        float Pi = 3.1415927F;
-        return (Pi / 180F) * deg;
+        return (Mathf.PI / 180F) * deg;
     }
 
 
@@ -87,7 +86,7 @@ public class CInGame : MonoBehaviour
         if (isPause == false)
         {
             isPause = true;
-            popUp = Instantiate(InGameWinPopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            popUp = Instantiate(InGameWinPopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             popUp.GetComponent<CInGameWinPopUp>().Show(cam, totem, score, diamonds);
             pBoard.GetComponent<CBoard>().SetPause(true);
         }
@@ -98,7 +97,7 @@ public class CInGame : MonoBehaviour
         if (isPause == false)
         {
             isPause = true;
-            popUp = Instantiate(NextTemplePopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            popUp = Instantiate(NextTemplePopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             popUp.GetComponent<CNextTemplePopUp>().Show(cam, totemID);
             pBoard.GetComponent<CBoard>().SetPause(true);
         }
@@ -109,7 +108,7 @@ public class CInGame : MonoBehaviour
         if (isPause == false)
         {
             isPause = true;
-            popUp = Instantiate(InGameFailedPopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            popUp = Instantiate(InGameFailedPopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             popUp.GetComponent<InGameFailedPopUp>().Show(cam);
             pBoard.GetComponent<CBoard>().SetPause(true);
         }
@@ -120,7 +119,7 @@ public class CInGame : MonoBehaviour
         if (isPause == false)
         {
             isPause = true;
-            popUp = Instantiate(PausePopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            popUp = Instantiate(PausePopUpPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             popUp.GetComponent<CInGamePausePopUp>().Show(cam);
             pBoard.GetComponent<CBoard>().SetPause(true);
         }

@@ -37,8 +37,7 @@ public class CInGamePausePopUp : MonoBehaviour
 	
     float DegToRad(float deg)   //перевод из градусов в рад
     {
-        float Pi = 3.1415927F;
-        return (Pi / 180F) * deg;
+        return (Mathf.PI / 180F) * deg;
     }
 
     private void SfxPlay()  //доигрывание сэмпла

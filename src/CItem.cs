@@ -179,13 +179,13 @@ public class CItem : MonoBehaviour {
 	//===================================================
 	public void AddInfoEmiter(int infoID)
 	{
-		GameObject infoEmiter = Instantiate(InfoEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+		GameObject infoEmiter = Instantiate(InfoEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		infoEmiter.GetComponent<CInfoEmiter>().Init(gameObject.transform.position, infoID);
 	}
 	//===================================================
 	public void DropItem()
 	{
-		GameObject dropItem = Instantiate(DropItemPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+		GameObject dropItem = Instantiate(DropItemPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		dropItem.GetComponent<CDropItem>().Init(gameObject.transform.position, color);
 		// The drop item copies the color first, then this cell is cleared.
 		color = 0;
@@ -194,7 +194,7 @@ public class CItem : MonoBehaviour {
 	//===================================================
 	public void AddScore(int score)
 	{
-		GameObject pointEmiter = Instantiate(PointsEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+		GameObject pointEmiter = Instantiate(PointsEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		pointEmiter.GetComponent<CPointsEmiter>().Init(gameObject.transform.position, score);
 		GameObject hud = GameObject.FindGameObjectWithTag("InGameHud");
 		if(hud)
@@ -203,7 +203,7 @@ public class CItem : MonoBehaviour {
 	//===================================================
 	public void AddParticle(int type)
 	{
-		GameObject particleEmiter = Instantiate(ParticleEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+		GameObject particleEmiter = Instantiate(ParticleEmiterPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		particleEmiter.GetComponent<CParticleEmiter>().Init(gameObject.transform.position, type, EXPLODE_PARTICLE_COUNT, EXPLODE_LIVE_TIME_MAX, EXPLODE_LIVE_TIME_MIN,
 			EXPLODE_SPEED_MAX, EXPLODE_SPEED_MIN, EXPLODE_SIZE_MAX, EXPLODE_SIZE_MIN);
 	}
@@ -211,7 +211,7 @@ public class CItem : MonoBehaviour {
 	private void SetBall()
 	{
 		GameObject ball =
-			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = ball;
 		ball.GetComponent<CBall>().Init(color);
 		
@@ -222,7 +222,7 @@ public class CItem : MonoBehaviour {
 	private void SetHardBall()
 	{
 		GameObject ball =
-			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = ball;
 		ball.GetComponent<CBall>().Init(color);
 		
@@ -233,7 +233,7 @@ public class CItem : MonoBehaviour {
 	private void SetWall()
 	{
 		GameObject ball =
-			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(BallPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = ball;
 		
 		ball.GetComponent<CBall>().Init(color);
@@ -245,7 +245,7 @@ public class CItem : MonoBehaviour {
 	private void SetDiamond()
 	{
 		GameObject diamond =
-			Instantiate(DiamondsPrefab[color-DIAMONDS], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(DiamondsPrefab[color-DIAMONDS], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = diamond;
 		diamond.transform.parent = gameObject.transform;
 		diamond.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
@@ -258,7 +258,7 @@ public class CItem : MonoBehaviour {
 	private void SetBubble()
 	{
 		GameObject bubble =
-			Instantiate(BubblePrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(BubblePrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = bubble;
 		// Bubble codes 15-21 reach CBubble as 0-6.
 		bubble.GetComponent<CBubble>().Init(color-BUBBLE);
@@ -270,7 +270,7 @@ public class CItem : MonoBehaviour {
 	private void SetMoney()
 	{
 		GameObject ball =
-			Instantiate(MoneyPrefab[color-MONEY], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(MoneyPrefab[color-MONEY], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = ball;
 		ball.transform.parent = gameObject.transform;
 		// Money sits slightly below the cell centre, unlike the other visuals.
@@ -282,7 +282,7 @@ public class CItem : MonoBehaviour {
 	private void SetBonus()
 	{
 		GameObject bonus =
-			Instantiate(BonusesPrefab[color - BONUS], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(BonusesPrefab[color - BONUS], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = bonus;
 		bonus.transform.parent = gameObject.transform;
 		bonus.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);		
@@ -291,7 +291,7 @@ public class CItem : MonoBehaviour {
 	private void SetTotem()
 	{
 		GameObject ball =
-			Instantiate(TotemPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			Instantiate(TotemPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		ActualBall = ball;
 		ball.transform.parent = gameObject.transform;
 		ball.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);		

@@ -39,8 +39,7 @@ public class CLevelIcons : MonoBehaviour {
 	//=========================================================================
 	float DegToRad(float deg)
 	{
-		float p = 3.1415927f;
-		return p / 180f * deg;
+		return Mathf.PI / 180f * deg;
 	}
 	//=========================================================================
 	// Use this for initialization
@@ -193,7 +192,7 @@ public class CLevelIcons : MonoBehaviour {
 			fAngle += fSpeed * Time.deltaTime;
 			if(fAngle < 90.0f)
 			{
-				k = (float)System.Math.Sin((double)DegToRad(fAngle));
+				k = (float)System.Math.Sin(DegToRad(fAngle));
 				pos.x =  fPosX - fPosX * k;
 				gameObject.transform.localPosition = pos;
 			}
@@ -210,7 +209,7 @@ public class CLevelIcons : MonoBehaviour {
 			fAngle -= fSpeed * Time.deltaTime;
 			if(fAngle > 0.0f)
 			{
-				k = (float)System.Math.Sin((double)DegToRad(fAngle));
+				k = (float)System.Math.Sin(DegToRad(fAngle));
 				pos.x =  fPosX - fPosX * k;
 				gameObject.transform.localPosition = pos;
 			}
@@ -266,9 +265,9 @@ public class CLevelIcons : MonoBehaviour {
 			GameObject icon;
             // Level numbers from 100 up use the second prefab and Init2.
             if(index < 100)
-			    icon = Instantiate(pIconPrefab,  new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+			    icon = Instantiate(pIconPrefab,  new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
             else
-                icon = Instantiate(pIcon2Prefab,  new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+                icon = Instantiate(pIcon2Prefab,  new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 			if(index < 100)
 				icon.GetComponent<CIcon>().Init(pos, index, status);
             else

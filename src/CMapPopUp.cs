@@ -21,8 +21,7 @@ public class CMapPopUp : MonoBehaviour {
 	//========================================================================
 	float DegToRad(float deg)
 	{
-		float p = 3.1415927f;
-		return p / 180f * deg;
+		return Mathf.PI / 180f * deg;
 	}
 	//========================================================================
 	// Use this for initialization
@@ -83,7 +82,7 @@ public class CMapPopUp : MonoBehaviour {
 			fAngle += fSpeed * Time.deltaTime;
 			if(fAngle < 90.0f)
 			{
-				k = (float)System.Math.Sin((double)DegToRad(fAngle));
+				k = (float)System.Math.Sin(DegToRad(fAngle));
 				// Same easing as the level panel: x = 10 * (1 - sin a), reaching 0 at 90 degrees
 				// over 0.75 s.
 				pos.x =  fPosX - fPosX * k;
@@ -101,7 +100,7 @@ public class CMapPopUp : MonoBehaviour {
 			fAngle -= fSpeed * Time.deltaTime;
 			if(fAngle > 0.0f)
 			{
-				k = (float)System.Math.Sin((double)DegToRad(fAngle));
+				k = (float)System.Math.Sin(DegToRad(fAngle));
 				pos.x =  fPosX - fPosX * k;
 				gameObject.transform.localPosition = pos;
 			}

@@ -32,8 +32,7 @@ public class CMenu : MonoBehaviour {
 	//========================================================
 	float DegToRad(float deg)
 	{
-		float p = 3.1415927f;
-		return p / 180f * deg;
+		return Mathf.PI / 180f * deg;
 	}
 	//========================================================
 	// Public because CMap plays the menu's click when it returns here.
@@ -169,7 +168,7 @@ public class CMenu : MonoBehaviour {
 			fAngle += fSpeed * Time.deltaTime;
 			if(fAngle < 90.0f)
 			{
-				k = (float)System.Math.Sin((double)DegToRad(fAngle));
+				k = (float)System.Math.Sin(DegToRad(fAngle));
 				pos.x =  fPosX - fPosX * k;
 				gameObject.transform.localPosition = pos;
 			}

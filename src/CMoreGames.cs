@@ -207,7 +207,7 @@ public class CMoreGames : MonoBehaviour {
 			// pBackgroundSprites at least two.
 			for (int i = 0; i < this.pIcons.Length; i++)
 			{
-				GameObject pIconPref = (GameObject)Instantiate(this.pIconPrefab,new Vector3(0,0,0),Quaternion.identity);
+				GameObject pIconPref = Instantiate(this.pIconPrefab,new Vector3(0,0,0),Quaternion.identity);
 				
 				this.pIconObject.Add(pIconPref);
 				

@@ -78,7 +78,7 @@ public class CParticleEmiter : MonoBehaviour
 
 		for (int i = 0; i < count; i++)
 		{
-			GameObject go = Instantiate(ParticlePrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(ParticlePrefab, new Vector3(0, 0, 0), Quaternion.identity);
 			go.transform.parent = gameObject.transform;
 			go.transform.localPosition = new Vector3(0, 0, 0);
 

@@ -65,7 +65,7 @@ public class CPointsEmiter : MonoBehaviour
 		float x = -0.5f * fDigitW * (count - 1);
 		for (int i = 0; i < count; i++)
 		{
-			GameObject go = Instantiate(DigitPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(DigitPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 			go.transform.parent = gameObject.transform;
 			go.transform.localPosition = new Vector3(x + i * fDigitW, 0, 0);
 			go.GetComponent<SpriteRenderer>().sprite = DigitsSprite[digits[i] - '0'];

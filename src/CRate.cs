@@ -36,8 +36,6 @@ public class CRate : MonoBehaviour {
 		
 		Vector3 newTouch = this.cam.ScreenToWorldPoint( touchPosition );
 		
-		Vector2 pos  = new Vector2(newTouch.x, newTouch.y);
-		
 		float offsetScreenLeft = -1.5f;
 		float offsetScreenRigth = 1.5f;
 		

@@ -34,8 +34,7 @@ public class InGameFailedPopUp : MonoBehaviour
 
     float DegToRad(float deg)
     {
-        float Pi = 3.1415927F;
-        return (Pi / 180F) * deg;
+        return (Mathf.PI / 180F) * deg;
     }
 
     private void SfxPlay()
