@@ -148,9 +148,9 @@ public class CBoard : MonoBehaviour
     /// </summary>
     private void SfxPlay(int audioID)
     {
-        GameObject obj2 = GameObject.FindGameObjectWithTag("Game");
+        GameObject game = GameObject.FindGameObjectWithTag("Game");
 
-        if (obj2.GetComponent<CGame>().GetSoundActive())
+        if (game.GetComponent<CGame>().GetSoundActive())
         {
             if (!(GetComponent<AudioSource>().isPlaying))
             {
@@ -251,7 +251,7 @@ public class CBoard : MonoBehaviour
     /// </summary>
     public void SetBonusBall(int bonusID, int diamonds)
     {
-        bool podmien = false;
+        bool bought = false;
 
         if ((!isPause) && (!isGameOver))
         {
@@ -261,7 +261,7 @@ public class CBoard : MonoBehaviour
                     if (diamonds >= COLOR_PRICE)
                     {
                         diamonds -= COLOR_PRICE;
-                        podmien = true;
+                        bought = true;
                         iCurrentBall = BONUS_COLOR;
                     }
                     break;
@@ -270,7 +270,7 @@ public class CBoard : MonoBehaviour
                     if (diamonds >= BOMB_PRICE)
                     {
                         diamonds -= BOMB_PRICE;
-                        podmien = true;
+                        bought = true;
                         iCurrentBall = BONUS_BOMB;
                     }
                     break;
@@ -280,14 +280,14 @@ public class CBoard : MonoBehaviour
                     {
                         diamonds -= FIREBALL_PRICE;
                         iCurrentBall = BONUS_FIREBALL;
-                        podmien = true;
+                        bought = true;
                     }
                     break;
             }
 
             pHud.GetComponent<CHud>().SetDiamonds(diamonds);
 
-            if (podmien)
+            if (bought)
             {
                 pHud.GetComponent<CHud>().SetBonusBall(bonusID);
             }
@@ -533,7 +533,7 @@ public class CBoard : MonoBehaviour
         XMLLayer layer = xml.xmlLayersList[0];
         XMLData dataList = layer.xmlTilesList[0];
 
-        int w1 = 0, h1 = 0, pattern = 0, h2 = 0;
+        int w1 = 0, h1 = 0, pattern = 0, tileIndex = 0;
 
         int iBallsCount = (int)(iBoardW * 0.5f);
         int iBallsRows = (int)(iBoardH * 0.5f);
@@ -564,13 +564,13 @@ public class CBoard : MonoBehaviour
                 // Reads the map one tile row down at every second column. For example, with width
                 // 20, ball 3 of row 0 reads tile 26. If that tile is empty it reads tile 27, the
                 // odd column.
-                h2 = w1 + (h1 + 1) * iBoardW;
-                XMLTile dataTile = dataList.xmlTiles[h2];
+                tileIndex = w1 + (h1 + 1) * iBoardW;
+                XMLTile dataTile = dataList.xmlTiles[tileIndex];
 
                 if (dataTile.gid == 0)
                 {
-                    h2 = w1 + 1 + (h1 + 1) * iBoardW;
-                    dataTile = dataList.xmlTiles[h2];
+                    tileIndex = w1 + 1 + (h1 + 1) * iBoardW;
+                    dataTile = dataList.xmlTiles[tileIndex];
                 }
 
                 GameObject ball = Instantiate(ItemPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
@@ -722,23 +722,22 @@ public class CBoard : MonoBehaviour
     }
 
     /// <summary>
-    /// Appends col only if it is not already among the first iAvailColors entries. Despite its
-    /// name, found means "not present".
+    /// Appends col only if it is not already among the first iAvailColors entries.
     /// </summary>
     private void AddColorToTable(int col)
     {
-        bool found = true;
+        bool isNew = true;
 
         for (int i = 0; i < iAvailColors; i++)
         {
             if (ColorTable[i] == col)
             {
-                found = false;
+                isNew = false;
                 break;
             }
         }
 
-        if (found)
+        if (isNew)
         {
             ColorTable[iAvailColors] = col;
             iAvailColors += 1;
@@ -1148,7 +1147,7 @@ public class CBoard : MonoBehaviour
             isMoveBoard = false;
             isTouch = false;
 
-            bool lock3wins = false;
+            bool openedNextTemple = false;
 
             GameObject inGame = GameObject.FindGameObjectWithTag("InGame");
 
@@ -1185,7 +1184,7 @@ public class CBoard : MonoBehaviour
                                 objGame.SetScore(iLevel, 0);
 
                                 if (maxLevelPack > iLevelPack)
-                                    lock3wins = true;
+                                    openedNextTemple = true;
                             }
                         }
 
@@ -1193,7 +1192,7 @@ public class CBoard : MonoBehaviour
 
                         SfxPlay(SFX_WIN);
 
-                        if (lock3wins)
+                        if (openedNextTemple)
                         {
                             inGame.GetComponent<CInGame>().ShowNextTemplePopUp(maxLevelPack);
                         }
@@ -1535,21 +1534,21 @@ public class CBoard : MonoBehaviour
     }
 
     /// <summary>
-    /// Resolves the placed shot ball Oy against one neighbour Ky. It sets the flags that
+    /// Resolves the placed shot ball against the neighbour target. It sets the flags that
     /// CheckChildrenHit reads afterwards: resetShotBall, isRemoveShotBall, isAddBlast and
     /// shotBallRecolor.
     /// </summary>
-    private void CheckHit(CItem Oy, CItem Ky)
+    private void CheckHit(CItem shot, CItem target)
     {
-        int xa = 0, xb = 0, ya = 0, yb = 0, ileY = 0, iIle = 0;
-        int baseScore = BASIC_SCORE, baseScores = BASIC_SCORE, baseScorec = BASIC_SCORE;
+        int xa = 0, xb = 0, ya = 0, yb = 0, column = 0, row = 0;
+        int baseScore = BASIC_SCORE;
 
         int iBallsCount = iBoardW / 2;
         int iBallsRows = iBoardH / 2;
 
         baseScore *= scoreBonus;
 
-        switch (Oy.color)
+        switch (shot.color)
         {
             case 0:
                 break;
@@ -1558,25 +1557,25 @@ public class CBoard : MonoBehaviour
 
                 // Splits tileID into row and column. For example, ID 23 with 10 per row gives row
                 // 2, column 3, and clears columns 1..4 of rows 0..3.
-                iIle = Oy.tileID / iBallsCount;
-                ileY = Oy.tileID - iIle * iBallsCount;
+                row = shot.tileID / iBallsCount;
+                column = shot.tileID - row * iBallsCount;
 
-                xa = ileY - 2;
+                xa = column - 2;
 
                 if (xa < 0)
                     xa = 0;
 
-                xb = ileY + 2;
+                xb = column + 2;
 
                 if (xb > iBallsCount)
                     xb = iBallsCount;
 
-                ya = iIle - 2;
+                ya = row - 2;
 
                 if (ya < 0)
                     ya = 0;
 
-                yb = iIle + 2;
+                yb = row + 2;
 
                 if (yb > (iBallsRows - 1))
                     yb = (iBallsRows - 1);
@@ -1608,12 +1607,12 @@ public class CBoard : MonoBehaviour
             case 41:
                 isRemoveShotBall = true;
 
-                if (Ky.color != EMPTY_BALL)
+                if (target.color != EMPTY_BALL)
                 {
                     iFireballPower -= 1;
-                    Ky.color = EMPTY_BALL;
-                    Ky.delay = 0;
-                    Ky.Hit(baseScore);
+                    target.color = EMPTY_BALL;
+                    target.delay = 0;
+                    target.Hit(baseScore);
                 }
 
                 if (iFireballPower > 0)
@@ -1636,7 +1635,7 @@ public class CBoard : MonoBehaviour
                 // A colour bonus takes on whatever it touches. It peels a wall, bursts a bubble,
                 // triggers a spiral, collects an item or a totem, or pops the group of a basic
                 // colour.
-                switch (Ky.color)
+                switch (target.color)
                 {
                     case 8:
                     case 9:
@@ -1645,9 +1644,9 @@ public class CBoard : MonoBehaviour
                     case 12:
                     case 13:
                     case 14:
-                        Ky.color -= BASIC_COLORS;
-                        Ky.AddParticle(0);
-                        Ky.RecolorBall();
+                        target.color -= BASIC_COLORS;
+                        target.AddParticle(0);
+                        target.RecolorBall();
                         break;
 
                     case 15:
@@ -1657,15 +1656,15 @@ public class CBoard : MonoBehaviour
                     case 19:
                     case 20:
                     case 21:
-                        Ky.color = EMPTY_BALL;
-                        Ky.AddParticle(0);
-                        Ky.RecolorBall();
+                        target.color = EMPTY_BALL;
+                        target.AddParticle(0);
+                        target.RecolorBall();
                         break;
 
                     case 22:
-                        Ky.color = EMPTY_BALL;
-                        Ky.delay = 0;
-                        Ky.Hit(baseScore);
+                        target.color = EMPTY_BALL;
+                        target.delay = 0;
+                        target.Hit(baseScore);
                         spiralSpeedTime = SPIRAL_SPEED_TIME;
                         spiralSpeed = SPIRAL_UP_SPEED;
 
@@ -1673,9 +1672,9 @@ public class CBoard : MonoBehaviour
                         break;
 
                     case 23:
-                        Ky.color = EMPTY_BALL;
-                        Ky.delay = 0;
-                        Ky.Hit(baseScore);
+                        target.color = EMPTY_BALL;
+                        target.delay = 0;
+                        target.Hit(baseScore);
                         spiralSpeedTime = SPIRAL_SPEED_TIME;
                         spiralSpeed = SPIRAL_DOWN_SPEED;
 
@@ -1687,10 +1686,10 @@ public class CBoard : MonoBehaviour
                     case 26:
                     case 27:
 
-                        Ky.AddScore(10 * baseScorec);
-                        Ky.DropItem();
-                        Ky.color = EMPTY_BALL;
-                        Ky.Hide();
+                        target.AddScore(10 * BASIC_SCORE);
+                        target.DropItem();
+                        target.color = EMPTY_BALL;
+                        target.Hide();
                         break;
 
                     case 29:
@@ -1702,20 +1701,20 @@ public class CBoard : MonoBehaviour
 
                         SfxPlay(SFX_WIN);
 
-                        Ky.color = EMPTY_BALL;
-                        Ky.Hit(baseScore);
-                        Ky.delay = 0;
-                        Ky.Hide();
+                        target.color = EMPTY_BALL;
+                        target.Hit(baseScore);
+                        target.delay = 0;
+                        target.Hide();
                         break;
 
                     case 36:
                     case 37:
                     case 38:
                     case 39:
-                        Ky.AddScore(5 * baseScores);
-                        Ky.DropItem();
-                        Ky.color = EMPTY_BALL;
-                        Ky.Hide();
+                        target.AddScore(5 * BASIC_SCORE);
+                        target.DropItem();
+                        target.color = EMPTY_BALL;
+                        target.Hide();
                         break;
 
                     case 28:
@@ -1723,7 +1722,7 @@ public class CBoard : MonoBehaviour
                         break;
 
                     default:
-                        Hit(Ky.tileID, Ky.color);
+                        Hit(target.tileID, target.color);
                         break;
                 }
 
@@ -1732,14 +1731,14 @@ public class CBoard : MonoBehaviour
             default:
                 // A basic shot pops a matching group. Any other target reacts by type, and a
                 // non-matching plain colour does nothing here.
-                if (Ky.color == Oy.color)
+                if (target.color == shot.color)
                 {
                     resetShotBall = true;
-                    Hit(Ky.tileID, Oy.color);
+                    Hit(target.tileID, shot.color);
                 }
                 else
                 {
-                    switch (Ky.color)
+                    switch (target.color)
                     {
                         case 8:
                         case 9:
@@ -1752,11 +1751,11 @@ public class CBoard : MonoBehaviour
 
                             // A wall only peels to its basic colour when the shot matches it. For
                             // example, 10 hit by colour 3 becomes 3.
-                            if ((Ky.color - BASIC_COLORS) == Oy.color)
+                            if ((target.color - BASIC_COLORS) == shot.color)
                             {
-                                Ky.color -= BASIC_COLORS;
-                                Ky.AddParticle(0);
-                                Ky.RecolorBall();
+                                target.color -= BASIC_COLORS;
+                                target.AddParticle(0);
+                                target.RecolorBall();
                             }
 
                             break;
@@ -1772,16 +1771,16 @@ public class CBoard : MonoBehaviour
                             // Bursting a bubble recolours the shot with the bubble's basic colour,
                             // for example 17 gives 3. The shot keeps flying, and the combo is not
                             // reset.
-                            shotBallRecolor = Ky.color - 2 * BASIC_COLORS;
-                            Ky.delay = 0;
-                            Ky.Hit(baseScore);
+                            shotBallRecolor = target.color - 2 * BASIC_COLORS;
+                            target.delay = 0;
+                            target.Hit(baseScore);
                             isRemoveShotBall = true;
                             break;
 
                         case 22:
                             resetShotBall = true;
-                            Ky.delay = 0;
-                            Ky.Hit(baseScore);
+                            target.delay = 0;
+                            target.Hit(baseScore);
                             isRemoveShotBall = true;
                             spiralSpeedTime = SPIRAL_SPEED_TIME;
                             spiralSpeed = SPIRAL_UP_SPEED;
@@ -1791,8 +1790,8 @@ public class CBoard : MonoBehaviour
 
                         case 23:
                             resetShotBall = true;
-                            Ky.delay = 0;
-                            Ky.Hit(baseScore);
+                            target.delay = 0;
+                            target.Hit(baseScore);
                             isRemoveShotBall = true;
                             spiralSpeedTime = SPIRAL_SPEED_TIME;
                             spiralSpeed = SPIRAL_DOWN_SPEED;
@@ -1805,10 +1804,10 @@ public class CBoard : MonoBehaviour
                         case 26:
                         case 27:
                             resetShotBall = true;
-                            Ky.AddScore(10 * baseScorec);
-                            Ky.DropItem();
-                            Ky.color = EMPTY_BALL;
-                            Ky.Hide();
+                            target.AddScore(10 * BASIC_SCORE);
+                            target.DropItem();
+                            target.color = EMPTY_BALL;
+                            target.Hide();
                             isRemoveShotBall = true;
                             break;
 
@@ -1822,9 +1821,9 @@ public class CBoard : MonoBehaviour
                             SfxPlay(SFX_WIN);
 
                             resetShotBall = true;
-                            Ky.color = EMPTY_BALL;
-                            Ky.Hit(baseScore);
-                            Ky.delay = 0;
+                            target.color = EMPTY_BALL;
+                            target.Hit(baseScore);
+                            target.delay = 0;
                             break;
 
                         case 36:
@@ -1832,10 +1831,10 @@ public class CBoard : MonoBehaviour
                         case 38:
                         case 39:
                             resetShotBall = true;
-                            Ky.AddScore(5 * baseScores);
-                            Ky.DropItem();
-                            Ky.color = EMPTY_BALL;
-                            Ky.Hide();
+                            target.AddScore(5 * BASIC_SCORE);
+                            target.DropItem();
+                            target.color = EMPTY_BALL;
+                            target.Hide();
                             isRemoveShotBall = true;
                             break;
                     }
