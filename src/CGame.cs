@@ -139,48 +139,48 @@ public class CGame : MonoBehaviour
 	public int GetScore(int level)
 	{
 		int score = 0;
-		int diamonds3 = pLevelData[level*4 + 4];
-		int diamonds2 = pLevelData[level*4 + 4 + 1];
-		int moves = pLevelData[level*4 + 4 + 2];
-		int diamonds = pLevelData[level*4 + 4 + 3];
+		int hundredThousands = pLevelData[level*4 + 4];
+		int thousands = pLevelData[level*4 + 4 + 1];
+		int hundreds = pLevelData[level*4 + 4 + 2];
+		int units = pLevelData[level*4 + 4 + 3];
 		// All four bytes at 255 mean the level has no score, and this returns -1.
-		if(diamonds == 255 && moves ==255 && diamonds2==255 && diamonds3==255)
+		if(units == 255 && hundreds ==255 && thousands==255 && hundredThousands==255)
 		{	
 			score = -1;
 		}
 		else
 		{
 			// Example: bytes 1,2,3,4 give 1*100000 + 2*1000 + 3*100 + 4 = 102304. The split is
-			// lossless only while diamonds < 100, moves < 10 and diamonds2 < 100.
-			score = diamonds3*100000 + diamonds2*1000 + moves*100 + diamonds;
+			// lossless only while units < 100, hundreds < 10 and thousands < 100.
+			score = hundredThousands*100000 + thousands*1000 + hundreds*100 + units;
 		}
 		return score;
 	}
 
 	public void SetScore(int level, int score)
 	{
-		int diamonds3 = 0;
-		int diamonds2 = 0;
-		int diamonds = 0;
-		int moves = 0;
+		int hundredThousands = 0;
+		int thousands = 0;
+		int units = 0;
+		int hundreds = 0;
 		if(score == -1)
 		{
-			diamonds3 = 255;
-			diamonds2 = 255;
-			moves = 255;
-			diamonds = 255;
+			hundredThousands = 255;
+			thousands = 255;
+			hundreds = 255;
+			units = 255;
 		}else{
 			// Inverse of GetScore: 102304 splits into 1, 2, 3, 4. Each part is cast to a byte, so
 			// values above 255 wrap.
-			diamonds3 = score / 100000;
-			diamonds2 = (score-diamonds3*100000)/1000;
-			moves = (score-diamonds3*100000 - diamonds2*1000)/100;
-			diamonds = score -diamonds3*100000 - diamonds2*1000 - moves*100;
+			hundredThousands = score / 100000;
+			thousands = (score-hundredThousands*100000)/1000;
+			hundreds = (score-hundredThousands*100000 - thousands*1000)/100;
+			units = score -hundredThousands*100000 - thousands*1000 - hundreds*100;
 		}
-		pLevelData[level*4 + 4] = (byte)(diamonds3);
-		pLevelData[level*4 + 4+1] = (byte)(diamonds2);
-		pLevelData[level*4 + 4 + 2] = (byte)(moves);
-		pLevelData[level*4 + 4 + 3] = (byte)(diamonds);
+		pLevelData[level*4 + 4] = (byte)(hundredThousands);
+		pLevelData[level*4 + 4+1] = (byte)(thousands);
+		pLevelData[level*4 + 4 + 2] = (byte)(hundreds);
+		pLevelData[level*4 + 4 + 3] = (byte)(units);
 	}
 
 	// Use this for initialization
@@ -373,18 +373,18 @@ public class CGame : MonoBehaviour
 		case 1://MAP
 			if (map) {
 				map.GetComponent<CMap> ().BackToMainMenu ();
-				SetState (0);
+				SetState (STATE_MAIN_MENU);
 			}
 			break;
 		case 2://LEVELS
 			if (levels) {
 				levels.GetComponent<CLevelIcons> ().BackToMap ();
-				SetState (1);
+				SetState (STATE_MAP);
 			}
 			break;
 		case 3://INGAME
 			pInGame.GetComponent<CInGame> ().AndroidBackToMainMenu ();
-			SetState (0);
+			SetState (STATE_MAIN_MENU);
 			break;
 		}
 	}

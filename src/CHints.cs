@@ -13,7 +13,7 @@ public class CHints : MonoBehaviour
 	int iSpriteID;
 
 	float fScale = 2f;
-	float fAlpha = 0.4f;
+	float fAlpha = HINT_ALPHA;
 	float fActualAlpha = 0f;
 	float fSpeed = 2f;
 	float fAngle = 90f;

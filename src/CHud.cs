@@ -102,36 +102,35 @@ public class CHud : MonoBehaviour
         float alphaR = DegToRad(alpha);
         float xmin = -2.74F;
         float xmax = 2.74F;
-        float dx;
-        float dy;
+        float posY;
+        float posX;
 
         float x = -0.5f * (float)System.Math.Sin(alphaR);
         float y = 0.5f * (float)System.Math.Cos(alphaR);
 
         // Start four steps out from the cannon, then add one step before placing each dot. The
         // first dot therefore sits five steps away, clear of the ball.
-        dy = 4 * x;
-        // Here dy is the horizontal axis and dx is the vertical axis. At alpha 0 the dots climb
-        // straight up from y = -3.292 in steps of 0.5.
-        dx = -3.292022f+4 * y;
+        posX = 4 * x;
+        // At alpha 0 the dots climb straight up from y = -3.292 in steps of 0.5.
+        posY = -3.292022f+4 * y;
         for(int i = 0; i < HitMarkerArray.Count; i++)
         {
-            dy += x;
-            dx += y;
+            posX += x;
+            posY += y;
 
             // Flipping x changes only later steps, so the dot that crossed the wall is still drawn
             // past ±2.74.
-            if (dy > xmax)
+            if (posX > xmax)
             {
                 x *= -1;
             }
 
-            if (dy < xmin)
+            if (posX < xmin)
             {
                 x *= -1;
             }
 
-            HitMarkerArray[i].Set(new Vector3(dy, dx, 0));
+            HitMarkerArray[i].Set(new Vector3(posX, posY, 0));
         }
     }
 
@@ -152,28 +151,28 @@ public class CHud : MonoBehaviour
         float alphaR = DegToRad(0);
         float xmin = -2.74F;
         float xmax = 2.74F;
-        float dx;
-        float dy;
+        float posY;
+        float posX;
 
         float x = -0.5f * (float)System.Math.Sin(alphaR);
         float y = 0.5f * (float)System.Math.Cos(alphaR);
 
-        dy = 4 * x;
-        dx = -3.292022f + 4 * y;
+        posX = 4 * x;
+        posY = -3.292022f + 4 * y;
 
         GameObject tmpObj;
         
         for (int i = 0; i < HIT_MARKER_ITEMS; i++)
         {
-            dy += x;
-            dx += y;
+            posX += x;
+            posY += y;
 
-            if (dy > xmax)
+            if (posX > xmax)
             {
                 x *= -1;
             }
 
-            if (dy < xmin)
+            if (posX < xmin)
             {
                 x *= -1;
             }
@@ -184,7 +183,7 @@ public class CHud : MonoBehaviour
             // starts empty, so running this twice would misplace the dots.
             HitMarkerArray[i].Init(new Vector3(0, 0, 0), 8);
             HitMarkerArray[i].transform.parent = HitMarkerParent.transform;
-            HitMarkerArray[i].Set(new Vector3(dy, dx, 0));
+            HitMarkerArray[i].Set(new Vector3(posX, posY, 0));
         }
     }
 
@@ -245,23 +244,22 @@ public class CHud : MonoBehaviour
     /// </summary>
     public void SetScore(int score) //присвоение очков
     {
-        // This local shadows the iScore field, so drawing never changes the stored score.
-        int iScore = score;
+        int rest = score;
         int Digit = 0;
-        int Digit2 = 100000;
+        int Divisor = 100000;
         int i;
 
         i = 0;
         while (i < ScoreCounter.Length)
         {
-            Digit = iScore / Digit2;
+            Digit = rest / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 ScoreCounter[i].GetComponent<SpriteRenderer>().sprite = pDigitsSprite[Digit];
             }
-            iScore = iScore - (Digit * Digit2);
+            rest = rest - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
     }
 
@@ -277,24 +275,23 @@ public class CHud : MonoBehaviour
 
     public void SetDiamondsCounter(int diamonds) //отрисовка алмазов
     {
-        // Shadows the field, so the bonus-icon checks below read this.iDiamonds and not the value
-        // passed in.
-        int iDiamonds = diamonds;
+        // The bonus-icon checks below read the stored this.iDiamonds and not the value passed in.
+        int rest = diamonds;
         int Digit = 0;
-        int Digit2 = 100;
+        int Divisor = 100;
         int i;
 
         i = 0;
         while (i < 3)
         {
-            Digit = iDiamonds / Digit2;
+            Digit = rest / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 DiamondsCounter[i].GetComponent<SpriteRenderer>().sprite = pDigitsSprite[Digit];
             }
-            iDiamonds = iDiamonds - (Digit * Digit2);
+            rest = rest - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
 
         // All icons are hidden first, then each one is shown whose price fits the stored gems.
@@ -339,20 +336,20 @@ public class CHud : MonoBehaviour
     {
         int iLevelID = levelID;
         int Digit = 0;
-        int Digit2 = 100;
+        int Divisor = 100;
         int i;
 
         i = 0;
         while (i < 3)
         {
-            Digit = iLevelID / Digit2;
+            Digit = iLevelID / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 pLevelNumbers[i].GetComponent<SpriteRenderer>().sprite = pDigitsSprite[Digit];
             }
-            iLevelID = iLevelID - (Digit * Digit2);
+            iLevelID = iLevelID - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
     }
 

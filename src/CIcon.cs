@@ -56,20 +56,20 @@ public class CIcon : MonoBehaviour
 
         int LevelID = levelID;
         int Digit = 0;
-        int Digit2 = 100;
+        int Divisor = 100;
         int i;
 
         i = 0;
         while (i < 3)
         {
-            Digit = LevelID / Digit2;
+            Digit = LevelID / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 pNumbers[i].GetComponent<SpriteRenderer>().sprite = pNumbersSprite[Digit];
             }
-            LevelID = LevelID - (Digit * Digit2);
+            LevelID = LevelID - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
 
         
@@ -86,20 +86,20 @@ public class CIcon : MonoBehaviour
 
         int LevelID = levelID;
         int Digit = 0;
-        int Digit2 = 10;
+        int Divisor = 10;
         int i;
 
         i = 0;
         while (i < 2)
         {
-            Digit = LevelID / Digit2;
+            Digit = LevelID / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 pNumbers[i].GetComponent<SpriteRenderer>().sprite = pNumbersSprite[Digit];
             }
-            LevelID = LevelID - (Digit * Digit2);
+            LevelID = LevelID - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
 
         SetState(state);

@@ -120,20 +120,20 @@ public class CInGameWinPopUp : MonoBehaviour
     {
         int iDiamonds = diamonds;
         int Digit = 0;
-        int Digit2 = 100;
+        int Divisor = 100;
         int i;
 
         i = 0;
         while (i < 3)
         {
-            Digit = iDiamonds / Digit2;
+            Digit = iDiamonds / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 DiamondsCounter[i].GetComponent<SpriteRenderer>().sprite = DigitsSprite[Digit];
             }
-            iDiamonds = iDiamonds - (Digit * Digit2);
+            iDiamonds = iDiamonds - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
     }
 
@@ -141,20 +141,20 @@ public class CInGameWinPopUp : MonoBehaviour
     {
         int iScore = score;
         int Digit = 0;
-        int Digit2 = 100000;
+        int Divisor = 100000;
         int i;
 
         i = 0;
         while (i < ScoreCounter.Length)
         {
-            Digit = iScore / Digit2;
+            Digit = iScore / Divisor;
             if ((Digit >= 0) && (Digit < 10))
             {
                 ScoreCounter[i].GetComponent<SpriteRenderer>().sprite = DigitsSprite[Digit];
             }
-            iScore = iScore - (Digit * Digit2);
+            iScore = iScore - (Digit * Divisor);
             i++;
-            Digit2 = Digit2 / 10;
+            Divisor = Divisor / 10;
         }
     }
 

@@ -139,8 +139,8 @@ public class CItem : MonoBehaviour {
 					// before the board is told.
 					color = 0;
 					RecolorBall();
-					GameObject borad = GameObject.FindGameObjectWithTag("Board");
-					borad.GetComponent<CBoard>().RemoveMoney();
+					GameObject board = GameObject.FindGameObjectWithTag("Board");
+					board.GetComponent<CBoard>().RemoveMoney();
 				}
 			}
 			else
@@ -155,8 +155,8 @@ public class CItem : MonoBehaviour {
 		if(pos.y < -2.1f)
 		{
 			// Game Over
-			GameObject borad = GameObject.FindGameObjectWithTag("Board");
-			borad.GetComponent<CBoard>().GameOver();
+			GameObject board = GameObject.FindGameObjectWithTag("Board");
+			board.GetComponent<CBoard>().GameOver();
 		}
 	}
 	//===================================================

@@ -37,8 +37,8 @@ public class CMoreGames : MonoBehaviour {
 				Vector3 position;
 				// Vertical finger movement in pixels since the last frame; truncating to int
 				// ignores sub-pixel jitter, so a still press stays a tap.
-				float i = (touchPosition.y - oldTouchPosition.y);
-				int iY = (int)i;
+				float deltaY = (touchPosition.y - oldTouchPosition.y);
+				int iY = (int)deltaY;
 				
 				if (iY != 0)
 				{
@@ -48,7 +48,7 @@ public class CMoreGames : MonoBehaviour {
 				
 					position = pItems.transform.localPosition;
 					// Scales pixels to local units: a 40 px drag moves the list 2 units.
-					position.y += (i * 0.05f);
+					position.y += (deltaY * 0.05f);
 					
 					float height = UnityEngine.Screen.height;
 					float width = UnityEngine.Screen.width;
@@ -154,8 +154,8 @@ public class CMoreGames : MonoBehaviour {
 		
 			for (int i =0; i < this.pIconObject.Count; i++)	
 			{
-				GameObject gameObject = this.pIconObject[i];
-				gameObject.GetComponent<CBaner>().check(touchPosition);	
+				GameObject icon = this.pIconObject[i];
+				icon.GetComponent<CBaner>().check(touchPosition);	
 			}
 		}
 	}
@@ -199,9 +199,9 @@ public class CMoreGames : MonoBehaviour {
 			isInit = true;
 			
 			Vector3 startPosition = new Vector3(0,0.8f + offset,0);
-			float iconHeiht = 1.8f + 0.375f;
+			float iconHeight = 1.8f + 0.375f;
 			
-			int fon = 0;
+			int background = 0;
 			
 			// pName, pPrice and pLinks must hold at least as many entries as pIcons, and
 			// pBackgroundSprites at least two.
@@ -215,18 +215,18 @@ public class CMoreGames : MonoBehaviour {
 
 				pIconPref.transform.parent = this.pItems.transform;
 				
-				pIconPref.GetComponent<CBaner>().Init(this.pName[i], this.pPrice[i] , this.pLinks[i], this.pIcons[i], this.pBackgroundSprites[fon]);
+				pIconPref.GetComponent<CBaner>().Init(this.pName[i], this.pPrice[i] , this.pLinks[i], this.pIcons[i], this.pBackgroundSprites[background]);
 				
 				// Alternates the two background sprites between rows.
-				fon++;
+				background++;
 				
-				if (fon > 1)
+				if (background > 1)
 				{
-					fon = 0;
+					background = 0;
 				}
 				
 				// Each row sits 2.175 units below the previous one.
-				startPosition.y -= iconHeiht;
+				startPosition.y -= iconHeight;
 			}
 			Vector3 localPosition = this.pItems.transform.localPosition;
 			localPosition.y = this.fItemsY;

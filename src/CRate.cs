@@ -37,7 +37,7 @@ public class CRate : MonoBehaviour {
 		Vector3 newTouch = this.cam.ScreenToWorldPoint( touchPosition );
 		
 		float offsetScreenLeft = -1.5f;
-		float offsetScreenRigth = 1.5f;
+		float offsetScreenRight = 1.5f;
 		
 		float middleY = -0.25f;
 		float radiusMiddleX = 0.6f;
@@ -52,7 +52,7 @@ public class CRate : MonoBehaviour {
 			}
 			else
 			{
-				offsetScreenLeft = offsetScreenRigth;
+				offsetScreenLeft = offsetScreenRight;
 				if (offsetScreenLeft - radiusMiddleX <= newTouch.x && offsetScreenLeft + radiusMiddleX >= newTouch.x)
 				{
 					game.GetComponent<CGame>().RateAndroid(1);
