@@ -9,7 +9,7 @@ using Xunit;
 public class BoardTests : GameTest
 {
 	[Fact]
-	public void J7_LevelLoadsItsBoardAndHud()
+	public void LevelLoadsItsBoardAndHud()
 	{
 		PlayLevel(1);
 		Assert.Equal(19, FindAll("Ball").Count);
@@ -26,7 +26,7 @@ public class BoardTests : GameTest
 	}
 
 	[Fact]
-	public void J8_ShotPopsGroupDropsHangingShowsComboAndPushesBoardUp()
+	public void ShotPopsGroupDropsHangingShowsComboAndPushesBoardUp()
 	{
 		PlayLevel(1);
 		int[] row1 = { 1, 1, 29, 2, 1, 1, 1, 2, 2, 2 };
@@ -84,7 +84,7 @@ public class BoardTests : GameTest
 	}
 
 	[Fact]
-	public void J9_DiamondsDropToTheBottomAsGems()
+	public void DiamondsDropToTheBottomAsGems()
 	{
 		PlayLevel(6);
 		Assert.Equal(new[] { 36, 36, 37 }, Colors(14, 15, 18));
@@ -97,7 +97,7 @@ public class BoardTests : GameTest
 	}
 
 	[Fact]
-	public void J19_GemsCountOnTheHudAndInTheSaveUpTo999()
+	public void GemsCountOnTheHudAndInTheSaveUpTo999()
 	{
 		PlayLevel(5);
 		Shoot(0f, 2f, 3.5f);

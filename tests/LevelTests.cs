@@ -11,7 +11,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J10_SwapExchangesNextAndNext2()
+	public void SwapExchangesNextAndNext2()
 	{
 		PlayLevel(9);
 		string[] before = Sprites("CurrentBall", "NextBall", "Next2Ball");
@@ -22,7 +22,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J11_ColourBonusTakesGemsAndTakesOnWhatItHits()
+	public void ColourBonusTakesGemsAndTakesOnWhatItHits()
 	{
 		SaveLevels(1, 11);
 		PlayLevel(1);
@@ -68,7 +68,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J13_WinShowsScoreUnlocksAndOffersRestartMainNext()
+	public void WinShowsScoreUnlocksAndOffersRestartMainNext()
 	{
 		PlayLevel(1);
 		Shoot(0f, 2f, 2f);
@@ -118,7 +118,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J14_LastLevelOfATempleOpensTheNextTemple()
+	public void LastLevelOfATempleOpensTheNextTemple()
 	{
 		PlayLevel(20);
 		Shoot(0f, 2f, 2f);
@@ -133,7 +133,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void J15_BallPastTheBottomLineLoses()
+	public void BallPastTheBottomLineLoses()
 	{
 		PlayLevel(1);
 		Run("wait 33");

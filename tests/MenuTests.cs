@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void J1_SplashFadesThenMenuAndMusic()
+	public void SplashFadesThenMenuAndMusic()
 	{
 		Scene.Build();
 		Run("wait 1.5");
@@ -32,7 +32,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J2_MusicButtonTogglesSavesAndHolds()
+	public void MusicButtonTogglesSavesAndHolds()
 	{
 		Start();
 		Run("click -2.2 -3");
@@ -49,7 +49,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J3_MoreGamesListsScrollsOpensLinksAndGoesBack()
+	public void MoreGamesListsScrollsOpensLinksAndGoesBack()
 	{
 		Start();
 		Run("click 0 -0.5");
@@ -74,7 +74,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J4_MapUnlocksTemplesUpToTheNewestWithRaysAndGoesBack()
+	public void MapUnlocksTemplesUpToTheNewestWithRaysAndGoesBack()
 	{
 		SaveLevels(41, 0);
 		Start();
@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J5_LockedTempleNoticeSlidesInAndOut()
+	public void LockedTempleNoticeSlidesInAndOut()
 	{
 		Start();
 		OpenMap(1);
@@ -111,7 +111,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J6_LevelSelectShowsNumbersAndLocks()
+	public void LevelSelectShowsNumbersAndLocks()
 	{
 		SaveLevels(101, 0);
 		Start();
@@ -150,7 +150,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J12_PauseStopsTheBoardThenRestartMainOrResume()
+	public void PauseStopsTheBoardThenRestartMainOrResume()
 	{
 		PlayLevel(1);
 		Run("click -2.6 -3.4", "wait 1");
@@ -172,7 +172,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J16_BackKeyStepsBackAndQuitsFromTheMenu()
+	public void BackKeyStepsBackAndQuitsFromTheMenu()
 	{
 		Start();
 		OpenMap(0);
@@ -195,7 +195,7 @@ public class MenuTests : GameTest
 	static bool RatePrompt => Find("Rate") != null;
 
 	[Fact]
-	public void J17_RatePromptEveryFewStartsUntilRated()
+	public void RatePromptEveryFewStartsUntilRated()
 	{
 		PlayLevel(1);
 		PauseThen(-1.6f);
@@ -224,7 +224,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J18_ProgressAndSoundComeBackAfterRestart()
+	public void ProgressAndSoundComeBackAfterRestart()
 	{
 		SaveLevels(41, 1234);
 		System.IO.File.WriteAllBytes(System.IO.Path.Combine(dir, "mbsd.dat"), new byte[10]);
@@ -243,7 +243,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J20_HintShiftsByHalfItsSizeShrinksFadesInAndResets()
+	public void HintShiftsByHalfItsSizeShrinksFadesInAndResets()
 	{
 		CHints hint = Make<CHints>("Hint");
 		hint.pSprites = new[] { new Sprite("hint0", 1f, 0.5f), new Sprite("hint1", 2f, 0.6f) };
@@ -266,7 +266,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J20_FrameItemShiftsNarrowMidAndWideFrames()
+	public void FrameItemShiftsNarrowMidAndWideFrames()
 	{
 		CFrameItem frame = Make<CFrameItem>("Frame");
 		frame.pFrameSprites = new[] { new Sprite("f0", 0.8f, 0.72f), new Sprite("f1", 1f, 1f), new Sprite("f2", 1.3f, 0.5f) };
@@ -283,7 +283,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J20_SpiralArrowBobsAndMapRaysTurn()
+	public void SpiralArrowBobsAndMapRaysTurn()
 	{
 		SaveLevels(4, 0);
 		Start();
